@@ -141,7 +141,7 @@ namespace DravoNor.Heartbeat.Tests {
 		}
 
 		[Fact]
-		public void ExitSavesAndEnds() {
+		public void ExitLogsEndAndCloses() {
 			form.Show();
 			Field<Button>(form, "btnExit").PerformClick();
 			Assert.EndsWith("--> Heartbeat ended", Log.Instance.GetLines().Last());
