@@ -82,16 +82,17 @@ namespace DravoNor.Heartbeat {
 		/// </summary>
 		public void Ping() {
 			try {
-				Ping ping = new Ping();
-				Log.Instance.AddLine("Pinging " + _address); 
-				// The timeout is 30 * 1000 = 30000 ms. This is a blocking call on the timer's UI
-				// thread, so the form does not respond while it waits.
-				PingReply reply = ping.Send(_address, 30*1000);
-				Log.Instance.AddLine(string.Format("Ping reply: {0} (duration: {1}ms)", reply.Status.ToString(), reply.RoundtripTime.ToString()));
-				// Any status other than Success, such as a timeout, runs the program. So does
-				// either exception caught below.
-				if(reply.Status != IPStatus.Success) {
-					Execute();
+				using(Ping ping = new Ping()) {
+					Log.Instance.AddLine("Pinging " + _address); 
+					// The timeout is 30 * 1000 = 30000 ms. This is a blocking call on the timer's UI
+					// thread, so the form does not respond while it waits.
+					PingReply reply = ping.Send(_address, 30*1000);
+					Log.Instance.AddLine(string.Format("Ping reply: {0} (duration: {1}ms)", reply.Status.ToString(), reply.RoundtripTime.ToString()));
+					// Any status other than Success, such as a timeout, runs the program. So does
+					// either exception caught below.
+					if(reply.Status != IPStatus.Success) {
+						Execute();
+					}
 				}
 			} catch(PingException pinge) {
 				Log.Instance.AddLine("Ping exception: " + pinge.Message);

@@ -467,6 +467,9 @@ namespace DravoNor.Heartbeat {
 					case "btnStop":
 						c.Enabled = start;
 						break;
+					case "checkBoxMinimized":
+						c.Enabled = !start && checkBoxAutostart.Checked;
+						break;
 					default:
 						c.Enabled = !start;
 						break;
@@ -477,9 +480,9 @@ namespace DravoNor.Heartbeat {
 			Icon = start ? Icons.Start : Icons.Stop;
 			Text = start ? "Pinging " + _heartbeat.Address : "Heart Beat - by Sample Author";
 			// The tray icon copies the form's icon and title, so the tray tooltip shows the
-			// address being pinged.
+			// address being pinged. A tooltip holds at most 63 characters, so a longer title is cut.
 			notifyIcon1.Icon = Icon;
-			notifyIcon1.Text = Text;
+			notifyIcon1.Text = Text.Length > 63 ? Text.Substring(0, 63) : Text;
 		}
 
 		/// <summary>
@@ -524,8 +527,9 @@ namespace DravoNor.Heartbeat {
 			Rectangle bounds = splitContainer1.ClientRectangle;
 			if(bounds.Height != 0) {
 				Graphics g = e.Graphics;
-				LinearGradientBrush brush = new LinearGradientBrush(bounds, Color.Aqua, Color.DarkBlue, LinearGradientMode.Vertical);
-				g.FillRectangle(brush, bounds);
+				using(LinearGradientBrush brush = new LinearGradientBrush(bounds, Color.Aqua, Color.DarkBlue, LinearGradientMode.Vertical)) {
+					g.FillRectangle(brush, bounds);
+				}
 			}
 		}
 
@@ -629,7 +633,7 @@ namespace DravoNor.Heartbeat {
 				// Minimizing hides the form and shows the tray icon instead. Double-clicking the
 				// icon or choosing "Restore" from its menu brings the form back.
 				Hide();
-				notifyIcon1.Text = Text;
+				notifyIcon1.Text = Text.Length > 63 ? Text.Substring(0, 63) : Text;
                 notifyIcon1.Icon = Icon;
 				notifyIcon1.Visible = true;
 			}

@@ -67,6 +67,24 @@ namespace DravoNor.Heartbeat.Tests {
 		}
 
 		[Fact]
+		public void LongAddressStartsAndHidesToTray() {
+			// Never pinged: the test ends long before the first tick.
+			string address = new string('x', 60) + ".localhost";
+			Field<TextBox>(form, "txtAddress").Text = address;
+			Field<MaskedTextBox>(form, "txtTime").Text = "5";
+			Field<TextBox>(form, "txtApp").Text = "/bin/true";
+			Field<CheckBox>(form, "checkBoxAutostart").Checked = true;
+			Field<CheckBox>(form, "checkBoxMinimized").Checked = true;
+			// Start minimized sets the state before the form is shown, as Xvfb has no window manager,
+			// and a button on a form not yet shown takes no PerformClick.
+			typeof(frmHeartBeat).GetMethod("btnStart_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+			form.Show();
+			Assert.True(Field<Timer>(form, "timer1").Enabled);
+			Assert.Equal("Pinging " + address, form.Text);
+			Assert.True(Field<NotifyIcon>(form, "notifyIcon1").Visible);
+		}
+
+		[Fact]
 		public void FailedTickRunsProgram() {
 			string script = HeartbeatTests.MarkerScript();
 			form.Show();
