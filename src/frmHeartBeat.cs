@@ -328,7 +328,7 @@ namespace DravoNor.Heartbeat {
 			// Closing saves the current form values to disk, so settings persist even after an
 			// unchecked edit in the fields.
 			FormClosing += new FormClosingEventHandler(frmHeartBeat_Unload);
-            Resize += new EventHandler(frmHeatbeat_Resize);
+            Resize += new EventHandler(frmHeartBeat_Resize);
 			notifyIcon1.DoubleClick += new EventHandler(notifyIcon1_DoubleClick);
 			timer1.Tick += new EventHandler(timer1_Tick);
 			splitContainer1.Paint += new PaintEventHandler(OnPaint);
@@ -628,7 +628,7 @@ namespace DravoNor.Heartbeat {
 		/// <summary>
 		/// Handles resizing the window and minimizing to systray
 		/// </summary>
-		private void frmHeatbeat_Resize(object sender, EventArgs e) {
+		private void frmHeartBeat_Resize(object sender, EventArgs e) {
 			if (WindowState == FormWindowState.Minimized) {
 				// Minimizing hides the form and shows the tray icon instead. Double-clicking the
 				// icon or choosing "Restore" from its menu brings the form back.
