@@ -407,9 +407,9 @@ namespace DravoNor.Heartbeat {
 		/// Starts the clock and disables the different controls
 		/// </summary>
 		private void Start() {
-			int i = 0;
+			int minutes = 0;
 			try {
-				i = int.Parse( txtTime.Text );
+				minutes = int.Parse( txtTime.Text );
 			} catch(FormatException ex) {
 				Log.Instance.AddLine("Format exception in Minutes field: " + ex.Message);
 				MessageBox.Show( "Minutes must be a number between 1 and 999" );
@@ -422,7 +422,7 @@ namespace DravoNor.Heartbeat {
 				MessageBox.Show( "Target Application missing" );
 				return;
 			}
-			if(i < 1 || i > 999) {
+			if(minutes < 1 || minutes > 999) {
 				MessageBox.Show("Minutes must be a number between 1 and 999");
 				return;
 			}
@@ -431,7 +431,7 @@ namespace DravoNor.Heartbeat {
 			DoDataExchange( false );
 			// The interval is given in milliseconds. For example, 5 minutes gives 5 * 60 * 1000 =
 			// 300000, and the cap of 999 gives 59940000, which fits in an int.
-			timer1.Interval = i * 60 * 1000;
+			timer1.Interval = minutes * 60 * 1000;
 			timer1.Enabled = true;
 			Toggle( true );
 			if(_heartbeat.StartMinimized) {
